@@ -152,6 +152,16 @@ namespace UnityEngine
 
         public static bool CheckSphere(Vector3 position, float radius) => boxes.Exists(b => b.Distance(position) <= radius);
 
+        // Narrows [near, far] to where the ray lies within the box's slab along one axis.
+        static void Slab(float o, float d, float centre, float size, ref float near, ref float far)
+        {
+            float half = Math.Abs(size) / 2;
+            if (d == 0) { if (Math.Abs(o - centre) > half) { far = -1; } return; }
+            float t1 = (centre - half - o) / d, t2 = (centre + half - o) / d;
+            near = Math.Max(near, Math.Min(t1, t2));
+            far = Math.Min(far, Math.Max(t1, t2));
+        }
+
         // A ray from outside a box hits it where the box's slabs along all three axes overlap.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance)
         {
@@ -160,17 +170,10 @@ namespace UnityEngine
             {
                 if (b.Distance(origin) == 0) { continue; }
                 float near = 0, far = maxDistance;
-                float[] o = { origin.x, origin.y, origin.z }, d = { direction.x, direction.y, direction.z };
                 Vector3 c = b.transform.position, s = b.transform.localScale;
-                float[] lo = { c.x - Math.Abs(s.x) / 2, c.y - Math.Abs(s.y) / 2, c.z - Math.Abs(s.z) / 2 };
-                float[] hi = { c.x + Math.Abs(s.x) / 2, c.y + Math.Abs(s.y) / 2, c.z + Math.Abs(s.z) / 2 };
-                for (int i = 0; i < 3 && near <= far; i++)
-                {
-                    if (d[i] == 0) { if (o[i] < lo[i] || o[i] > hi[i]) { far = -1; } continue; }
-                    float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-                    near = Math.Max(near, Math.Min(t1, t2));
-                    far = Math.Min(far, Math.Max(t1, t2));
-                }
+                Slab(origin.x, direction.x, c.x, s.x, ref near, ref far);
+                Slab(origin.y, direction.y, c.y, s.y, ref near, ref far);
+                Slab(origin.z, direction.z, c.z, s.z, ref near, ref far);
                 if (near <= far) { return true; }
             }
             return false;
